@@ -254,8 +254,8 @@ public class Tetrimo : MonoBehaviour {
         if (!animated) t = 1;
 
         while ((t <= 1)) {
-            // Stops if the object is destroyed or a drag takes over; the routine field is then
-            // left non-null.
+            // Stops if the object is destroyed or a drag takes over; OnDrag then clears the routine
+            // field.
             if (this == null || isBeingDragged) yield break;
 
             transform.localScale = Vector3.Lerp(startScale, targetScale , t);
@@ -280,8 +280,12 @@ public class Tetrimo : MonoBehaviour {
             isBeingDragged = true;
             OnDragRoutine = DOOnDragRoutine();
 
-            // Stopping the return lets the drag own the transform.
-            if (OnReturnToSpawnPointRoutine != null) StopCoroutine(OnReturnToSpawnPointRoutine);
+            // Stopping the return lets the drag own the transform; clearing the field lets a later
+            // refused drop start a new return.
+            if (OnReturnToSpawnPointRoutine != null) {
+                StopCoroutine(OnReturnToSpawnPointRoutine);
+                OnReturnToSpawnPointRoutine = null;
+            }
            
             StartCoroutine(OnDragRoutine);
         }
