@@ -126,7 +126,7 @@ public class TetrimoSpawner : MonoBehaviour {
         }
 
         for (int i = 0; i < tetrimos.Length; i++) {
-            tetrimos[i] = Resources.Load<Tetrimo>("Tetrimos/" + config[i]);
+            tetrimos[i] = Instantiate(Resources.Load<Tetrimo>("Tetrimos/" + config[i]));
         }
 
         SpawnNewTetrimos(tetrimos, false);
