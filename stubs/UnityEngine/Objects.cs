@@ -69,7 +69,8 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public bool activeSelf { get; private set; } = true;
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        // Assets are never active in a scene.
+        public bool activeInHierarchy => !isAsset && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public GameObject() : this("New Game Object") { }
 
@@ -215,9 +216,14 @@ namespace UnityEngine
             awoken = started = false;
         }
 
-        // Runs the routine to its first yield at once, as Unity does.
+        // Runs the routine to its first yield at once, as Unity does; an inactive object starts none.
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             var coroutine = new Coroutine(this, routine);
             coroutines.Add(coroutine);
             Host.coroutines.Add(coroutine);
