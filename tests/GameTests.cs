@@ -16,8 +16,11 @@ public class GameTests
         Assert.All(Grid.instance.gridCounters, counter => Assert.Equal("0", counter.GetComponent<TextMeshPro>().text));
         Assert.Equal("0", ScoreHandler.instance.scoreText.text);
         Assert.Equal(BramerexGameManager.GameState.playing, BramerexGameManager.instance.gameState);
-        Assert.All(TetrimoSpawner.instance.tetrimoSpawnPoints, slot => Assert.True(slot.assignedTetrimo && slot.assignedTetrimo.transform.position == slot.transform.position));
+        AssertAShapeInEachSlot();
     }
+
+    static void AssertAShapeInEachSlot() =>
+        Assert.All(TetrimoSpawner.instance.tetrimoSpawnPoints, slot => Assert.True(slot.assignedTetrimo && slot.assignedTetrimo.transform.position == slot.transform.position));
 
     [Fact]
     public void NewGameShowsACentredEmptyBoardAndThreeShapesValuedThreeToNine()
@@ -108,7 +111,7 @@ public class GameTests
         Play.Drop(2, 0, 2);
 
         Assert.Equal("555../...../...../...../.....", Play.Board());
-        Assert.All(TetrimoSpawner.instance.tetrimoSpawnPoints, slot => Assert.True(slot.assignedTetrimo && slot.assignedTetrimo.transform.position == slot.transform.position));
+        AssertAShapeInEachSlot();
     }
 
     [Fact]

@@ -36,12 +36,7 @@ static class Play
     }
 
     // Presses, moves and releases without letting the game settle.
-    public static void Pointer(Vector3 from, Vector3 to)
-    {
-        Host.Press(from.x, from.y);
-        for (int i = 1; i <= 10; i++) Host.Move(from.x + (to.x - from.x) * i / 10, from.y + (to.y - from.y) * i / 10);
-        Host.Release();
-    }
+    public static void Pointer(Vector3 from, Vector3 to) => GameScene.Pointer(from.x, from.y, to.x, to.y);
 
     // Rows from the top, separated by '/': a digit a filled cell, '.' an empty one.
     public static string Board() =>

@@ -12,12 +12,17 @@ public static class GameScene
 
     public static void Load() => Host.LoadScene("Game", Build);
 
-    // Presses at the first point, moves to the second over a few frames, releases and lets the game settle.
-    public static void Drag(float x1, float y1, float x2, float y2)
+    // Presses at the first point, moves to the second over a few frames and releases.
+    public static void Pointer(float x1, float y1, float x2, float y2)
     {
         Host.Press(x1, y1);
         for (int i = 1; i <= 10; i++) Host.Move(x1 + (x2 - x1) * i / 10, y1 + (y2 - y1) * i / 10);
         Host.Release();
+    }
+
+    public static void Drag(float x1, float y1, float x2, float y2)
+    {
+        Pointer(x1, y1, x2, y2);
         Host.Settle();
     }
 
