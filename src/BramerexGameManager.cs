@@ -55,6 +55,7 @@ public class BramerexGameManager : MonoBehaviour
         Grid.instance.RefreshGridCounters( );
         ScoreHandler.instance.SetScore( 0 );
         TetrimoSpawner.instance.Reset( );
+        SoundsManager.instance.PlayTetrimoSpawn( );
     }
 
     //---- Boton Undo: vuelve al tablero, las piezas y el puntaje de antes de la ultima jugada
