@@ -29,6 +29,7 @@ public class GameTests
 
         AssertNewGame();
         Assert.True(Play.Cell(2, 2) == Vector3.zero);
+        Assert.Contains("sound: tetrimo_spawn", Play.Log.ToString());
         Assert.All(TetrimoSpawner.instance.spawnedTetrimos.SelectMany(shape => shape.tetrimoPieces), piece => Assert.InRange(piece.FaceValue, 3, 9));
     }
 
@@ -49,6 +50,7 @@ public class GameTests
         Assert.Equal("...../.57../...../...../.....", Play.Board());
         Assert.Equal(new[] { "12", "5", "7" }, new[] { Counter(GridPiecesSet.Type.row, 1), Counter(GridPiecesSet.Type.column, 1), Counter(GridPiecesSet.Type.column, 2) });
         Assert.False(Play.Slot(0).assignedTetrimo);
+        Assert.Contains("sound: tetrimo_placement", Play.Log.ToString());
     }
 
     [Theory]
@@ -98,6 +100,7 @@ public class GameTests
 
         Assert.Equal(boardAfter, Play.Board());
         Assert.Equal(score, ScoreHandler.instance.scoreText.text);
+        Assert.Equal(score != "0", Play.Log.ToString().Contains("sound: line_completed") && Play.Log.ToString().Contains("sound: pop"));
     }
 
     [Fact]

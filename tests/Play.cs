@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -11,10 +12,14 @@ static class Play
 {
     public static string NewFolder() => Directory.CreateTempSubdirectory("block-puzzle-").FullName;
 
+    // What the game wrote to the log (the stand-in's sounds among it) since the last load.
+    public static StringWriter Log;
+
     // With shapes given, the spawner draws only from them; without the tutorial, its mark is saved first.
     public static void Load(string folder, bool tutorialDone = true, params TetrimoConfiguration[] shapes)
     {
         Application.persistentDataPath = folder;
+        Console.SetError(Log = new StringWriter());
         if (tutorialDone) PlayerPrefs.SetInt("TutorialDone", 1);
         GameScene.Load();
         if (shapes.Length > 0) TetrimoSpawner.instance.tetrimoConfigurations = shapes;
