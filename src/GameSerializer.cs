@@ -24,7 +24,6 @@ public static class GameSerializer
 
     public static void SaveCurrentStateToFile( )
     {
-        Directory.CreateDirectory( Application.persistentDataPath );
         File.WriteAllText( SaveFilePath, JsonUtility.ToJson( SerializeGameState( ) ) );
     }
 

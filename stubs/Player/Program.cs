@@ -15,6 +15,7 @@ public static class Program
     {
         Application.persistentDataPath = args.Length > 0 ? args[0]
             : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".block-puzzle");
+        Directory.CreateDirectory(Application.persistentDataPath);
         GameScene.Load();
         Host.Settle();
         Console.WriteLine(Help);

@@ -95,7 +95,6 @@ namespace UnityEngine
         {
             Dictionary<string, int> prefs = Read();
             prefs[key] = value;
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs));
         }
     }
