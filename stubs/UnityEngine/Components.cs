@@ -73,7 +73,11 @@ namespace UnityEngine
 
         public static Object Load(string path) => assets.TryGetValue(path, out Object asset) ? asset : null;
 
-        public static T Load<T>(string path) where T : Object => Load(path) as T ?? (Load(path) as GameObject)?.GetComponent<T>();
+        public static T Load<T>(string path) where T : Object
+        {
+            Object asset = Load(path);
+            return asset as T ?? (asset as GameObject)?.GetComponent<T>();
+        }
     }
 
     public static class Application
