@@ -48,9 +48,9 @@ public class Grid : MonoBehaviour
     public void GenerateGrid( )
     {
         //---- Inicializacion de las filas de la grilla
-        rows = Enumerable.Range( 0, columnsCount ).Select( i => new GridPiecesSet( columnsCount, GridPiecesSet.Type.row, this ) ).ToArray( );
+        rows = Enumerable.Range( 0, rowsCount ).Select( i => new GridPiecesSet( columnsCount, GridPiecesSet.Type.row, this ) ).ToArray( );
         //---- Inicializacion de las columnas de la grilla
-        columns = Enumerable.Range( 0, rowsCount ).Select( i => new GridPiecesSet( rowsCount, GridPiecesSet.Type.column, this ) ).ToArray( );
+        columns = Enumerable.Range( 0, columnsCount ).Select( i => new GridPiecesSet( rowsCount, GridPiecesSet.Type.column, this ) ).ToArray( );
 
         //---- Instaciacion de las piezas de cada fila y columna
         gridPieces = new List<GridPiece>( );

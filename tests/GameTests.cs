@@ -31,6 +31,11 @@ public class GameTests
         Assert.True(Play.Cell(2, 2) == Vector3.zero);
         Assert.Contains("sound: tetrimo_spawn", Play.Log.ToString());
         Assert.All(TetrimoSpawner.instance.spawnedTetrimos.SelectMany(shape => shape.tetrimoPieces), piece => Assert.InRange(piece.FaceValue, 3, 9));
+
+        // A board with more rows than columns.
+        Grid.instance.rowsCount = 6;
+        Grid.instance.GenerateGrid();
+        Assert.Same(Grid.instance.rows[5].gridPieces[4], Grid.instance.columns[4].gridPieces[5]);
     }
 
     [Fact]
