@@ -20,7 +20,8 @@ public class InputHandler : MonoBehaviour
         {
             StartCoroutine( OnMouseButtonUp( ) );
         }
-        if ( isDragging )
+        // isDragging stays true while a drop is placed, so the shape follows only a held pointer.
+        if ( isDragging && Input.GetMouseButton( 0 ) )
         {
             OnDrag( );
         }

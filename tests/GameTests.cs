@@ -49,7 +49,10 @@ public class GameTests
         for (int i = 0; i < 10; i++) Host.Move(pointer.x, pointer.y);
         Assert.True(shape.transform.localScale == new Vector3(1, 1, 1));
         Assert.True(shape.transform.position == pointer + new Vector3(0, 1.15f));
+        Host.Move(pointer.x + 0.4f, pointer.y);
         Host.Release();
+        Host.Move(pointer.x + 3, pointer.y);
+        Assert.True(shape.transform.position == pointer + new Vector3(0.4f, 1.15f));
         Host.Settle();
 
         Assert.Equal("...../.57../...../...../.....", Play.Board());

@@ -96,7 +96,7 @@ namespace UnityEngine
         public static void Press(float x, float y)
         {
             Input.mousePosition = new Vector3(x, y, 0);
-            Input.buttonDown = true;
+            Input.buttonDown = Input.buttonHeld = true;
             Step();
         }
 
@@ -109,6 +109,7 @@ namespace UnityEngine
         public static void Release()
         {
             Input.buttonUp = true;
+            Input.buttonHeld = false;
             Step();
         }
     }
@@ -196,10 +197,11 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool buttonDown, buttonUp;
+        internal static bool buttonDown, buttonUp, buttonHeld;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => buttonDown;
         public static bool GetMouseButtonUp(int button) => buttonUp;
+        public static bool GetMouseButton(int button) => buttonHeld;
     }
 
     public static class Debug
