@@ -18,7 +18,8 @@ public class GridCounter : MonoBehaviour
     /// </summary>
     public void RefreshValues( )
     {
-
+        // A counter on an inactive object has not run Awake yet.
+        if ( text == null ) text = GetComponentInChildren<TextMeshPro>( true );
         if ( pieceSetType == GridPiecesSet.Type.row )
         {
             text.text = Grid.instance.rows [ pieceSetToCheckIndex ].GetTotalValue( ).ToString( );

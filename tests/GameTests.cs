@@ -42,6 +42,13 @@ public class GameTests
     public void PressedSlotsShapeGrowsRidesAboveThePointerAndFillsTheCellsItIsDroppedOn()
     {
         Play.Load(Play.NewFolder(), true, GameScene.Shape("domino", "57"));
+        // A counter that has never been active, which the grid collects too.
+        GameObject inactiveCounter = new GameObject("inactive_counter");
+        inactiveCounter.SetActive(false);
+        inactiveCounter.transform.SetParent(Grid.instance.transform);
+        inactiveCounter.AddComponent<TextMeshPro>();
+        inactiveCounter.AddComponent<GridCounter>().pieceSetToCheckIndex = 1;
+        Grid.instance.gridCounters = Grid.instance.GetComponentsInChildren<GridCounter>(true);
         Tetrimo shape = Play.Slot(0).assignedTetrimo;
         Vector3 slot = Play.Slot(0).transform.position, pointer = (Play.Cell(1, 1) + Play.Cell(1, 2)) * 0.5f - new Vector3(0, 1.15f);
 
@@ -56,7 +63,7 @@ public class GameTests
         Host.Settle();
 
         Assert.Equal("...../.57../...../...../.....", Play.Board());
-        Assert.Equal(new[] { "12", "5", "7" }, new[] { Counter(GridPiecesSet.Type.row, 1), Counter(GridPiecesSet.Type.column, 1), Counter(GridPiecesSet.Type.column, 2) });
+        Assert.Equal(new[] { "12", "5", "7", "5" }, new[] { Counter(GridPiecesSet.Type.row, 1), Counter(GridPiecesSet.Type.column, 1), Counter(GridPiecesSet.Type.column, 2), inactiveCounter.GetComponent<TextMeshPro>().text });
         Assert.False(Play.Slot(0).assignedTetrimo);
         Assert.Contains("sound: tetrimo_placement", Play.Log.ToString());
     }
