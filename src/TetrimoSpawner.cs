@@ -122,7 +122,7 @@ public class TetrimoSpawner : MonoBehaviour {
 
         foreach (var spawnedTetrimo in spawnedTetrimos) {
             StopAllCoroutines();
-            DestroyImmediate(spawnedTetrimo.gameObject);
+            if (spawnedTetrimo != null) DestroyImmediate(spawnedTetrimo.gameObject);
         }
 
         for (int i = 0; i < tetrimos.Length; i++) {

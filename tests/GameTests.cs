@@ -192,6 +192,9 @@ public class GameTests
         Assert.Equal("...../7..../...../...../.....", Play.Board());
         Assert.Equal("3", ScoreHandler.instance.scoreText.text);
         Assert.Equal(slots, Slots());
+        // The resumed first slot is empty when the tutorial's shapes are put in the slots.
+        TetrimoSpawner.instance.SetSpawnedTetrimosByConfiguration(new[] { "tutorial_1", "tutorial_2", "tutorial_3" });
+        AssertAShapeInEachSlot();
     }
 
     [Fact]
