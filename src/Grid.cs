@@ -125,8 +125,8 @@ public class Grid : MonoBehaviour
     }
 
     /// <summary>
-    /// A row and a column through the same cell can both be listed; that cell's point is then
-    /// counted once for each line.
+    /// A row and a column through the same cell can both be listed; ClearAllCompletedRowsAndColumns
+    /// cleans each line before counting the next, so that cell's point is counted once.
     /// </summary>
     public List<GridPiecesSet> GetCompletedRowsAndColumns( )
     {
