@@ -159,9 +159,9 @@ public class Tetrimo : MonoBehaviour {
 
     public bool TetrimoPiecesShareSameNearestPiece() {
         foreach (var tetrimoPiece in tetrimoPieces) {
-            foreach (var nedxTetrimo in tetrimoPieces) {
-                bool notTheSame = tetrimoPiece != nedxTetrimo;
-                if (notTheSame && tetrimoPiece.lastNearestGridPiece == nedxTetrimo.lastNearestGridPiece) return true;
+            foreach (var otherTetrimoPiece in tetrimoPieces) {
+                bool notTheSame = tetrimoPiece != otherTetrimoPiece;
+                if (notTheSame && tetrimoPiece.lastNearestGridPiece == otherTetrimoPiece.lastNearestGridPiece) return true;
             }
         }
         return false;

@@ -20,15 +20,15 @@ public class TetrimoDragStep
     /// </summary>
     public HashSet<GridPiece> GetFillableGridPieces() {
 
-		HashSet<GridPiece> clickabbleGridPieces = new HashSet<GridPiece>();
+		HashSet<GridPiece> fillableGridPieces = new HashSet<GridPiece>();
 
 		for (int i = 0; i < clickableGridPieces.gridPieces.Length; i++) {
 			if (clickableGridPieces.gridPieces[i].enabled) {
-				clickabbleGridPieces.Add(Grid.instance.gridPieces[i]);
+				fillableGridPieces.Add(Grid.instance.gridPieces[i]);
 			}
 		}
 
-		return clickabbleGridPieces;
+		return fillableGridPieces;
 	}
 
 	/// <summary>
