@@ -75,7 +75,6 @@ public class Grid : MonoBehaviour
     /// <param name="rowsIndex">Indica que número de fila se tiene que generar.</param>
     private void GenerateRow( int rowsIndex )
     {
-        GridPiece neighborGroundPiece = null;
         for ( int i = 0; i < columnsCount; i++ )
         {
             //---- genera la instancia del prefab para x columnas en la fila
@@ -99,8 +98,6 @@ public class Grid : MonoBehaviour
             columns[i].gridPieces[rowsIndex] = instantiatedGridPiece;
             //---- Agrega el objeto instanciado en la lista general del tablero
             gridPieces.Add( instantiatedGridPiece );
-            //---- guarda la ultima pieza instanciada para referencia activa
-            neighborGroundPiece = instantiatedGridPiece.GetComponent<GridPiece>( );
         }
     }
 

@@ -107,13 +107,11 @@ public class Tetrimo : MonoBehaviour {
     }
 
     private Vector3 FindCentroid(List<Transform> targets) {
-        Vector3 newCenter;
         Vector3[] minAndMax = GetMinAndMaxPoints(targets);
         Vector3 min = minAndMax[0];
         Vector3 max = minAndMax[1];
         // This is the bounding-box midpoint, not a mean: pieces at x=0,1,3 give 1.5.
-        newCenter = min + 0.5f * (max - min);
-        return newCenter;
+        return min + 0.5f * (max - min);
     }
 
     public void FollowInput() {
@@ -246,8 +244,7 @@ public class Tetrimo : MonoBehaviour {
     }
 
     public IEnumerator DOOnReturnToSpawnPointRoutine(float timeToReachOriginalPos, bool animated = true) {
-        float timeToReachValues = timeToReachOriginalPos;
-        float t = 0f, timePassed = 0f;
+        float t = 0f;
         Vector3 startPos = transform.position, startScale = transform.localScale;
         var targetScale = originalScale * TetrimoSpawner.instance.scaleFactorOnSpawnPoint;
 
@@ -260,8 +257,7 @@ public class Tetrimo : MonoBehaviour {
 
             transform.localScale = Vector3.Lerp(startScale, targetScale , t);
             transform.position = Vector3.Lerp(startPos, assignedSpawnPoint.transform.position, t);
-            t += Time.deltaTime / timeToReachValues;
-            timePassed += Time.deltaTime;
+            t += Time.deltaTime / timeToReachOriginalPos;
 
             // Snaps to the exact end values because t can overshoot 1.
             if (t >= 1) {
@@ -301,7 +297,7 @@ public class Tetrimo : MonoBehaviour {
         int oldSoringOrder = SortingOrder;
         this.SortingOrder++;
         float timeToReachValues = 0.1f;
-        float t = 0f, timePassed = 0f;
+        float t = 0f;
         Vector3 startPos = transform.position, startScale = transform.localScale;
 
         // For 0.1 s the shape grows to full size and eases toward the pointer, then it follows the
@@ -310,7 +306,6 @@ public class Tetrimo : MonoBehaviour {
             transform.localScale = Vector3.Lerp(startScale, originalScale, t);
             transform.position = Vector3.Lerp(startPos, GetFollowMousePos(), t);
             t += Time.deltaTime / timeToReachValues;
-            timePassed += Time.deltaTime;
 
             if (t >= 1) {
                 transform.localScale = originalScale;

@@ -53,7 +53,6 @@ public class TetrimoSpawner : MonoBehaviour {
             Tetrimo tetrimoGO = null;
 			if (tetrimoToSpawn[counter] != null) {
                 tetrimoGO = tetrimoToSpawn[counter];
-                tetrimoGO.name = tetrimoToSpawn[counter].name;
             }
 
 			if (tetrimoGO != null) {
